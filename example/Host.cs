@@ -10,6 +10,7 @@ using UnityEngine;
 public static class Host
 {
     public const float Step = 1f / 30f;
+    const string Usage = "commands: click NAME, key NAME, axis NAME VALUE, drag NAME DY, select NAME ITEM, wait SECONDS, quit";
     static int exceptionsShown;
 
     static void Main()
@@ -37,7 +38,20 @@ public static class Host
     /// <summary>Runs one command; returns an error text when it cannot be run, else null.</summary>
     public static string Execute(string command)
     {
-        var p = command.Trim().Split(' ');
+        try { return Deliver(command.Trim().Split(' ')); }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) { return Usage; }
+        catch (Exception e)
+        {
+            // A handler's exception is logged, as Unity's console would, and the game goes on.
+            Engine.Exceptions.Add(e);
+            Console.Error.WriteLine(e);
+            Engine.Frame(Step);
+            return null;
+        }
+    }
+
+    static string Deliver(string[] p)
+    {
         string arg = p.Length > 1 ? p[1] : "";
         switch (p[0])
         {
@@ -70,7 +84,7 @@ public static class Host
                 Wait(Number(arg));
                 return null;
             default:
-                return "commands: click NAME, key NAME, axis NAME VALUE, drag NAME DY, select NAME ITEM, wait SECONDS, quit";
+                return Usage;
         }
         Engine.Frame(Step);
         return null;

@@ -612,10 +612,14 @@ public class KanjiLibrary : MonoBehaviour
 			}
 			else
 			{
-				// A new kanji in reading mode always starts in RScore, whatever ReadingOpt is.
 				tmp.SScore = 0;
 				tmp.Score = 0;
-				tmp.RScore = 1;
+				if(StageConfig.ReadingOpt == 3)
+					tmp.RScore = 1;
+				else if(StageConfig.ReadingOpt == 1)
+					tmp.ROScore = 1;
+				else if(StageConfig.ReadingOpt == 2)
+					tmp.RKScore = 1;
 			}
 			tmp.SaveToPlayerPrefs ();
 			GlobalData.KanjiScores.Add (tmp);
