@@ -32,11 +32,23 @@ public static class Host
     {
         Scenes.RegisterAll();
         Engine.LoadSceneNow("Boot");
+        int loads = Engine.SceneLoads;
         Engine.Frame(Step);
+        if (Engine.SceneLoads != loads) Engine.Frame(Step);
     }
 
-    /// <summary>Runs one command; returns an error text when it cannot be run, else null.</summary>
+    /// <summary>Runs one command; returns an error text when it cannot be run, else null. When the
+    /// command loads a scene, that scene's first frame runs too, so it has started (Start) before
+    /// the next input, as in Unity.</summary>
     public static string Execute(string command)
+    {
+        int loads = Engine.SceneLoads;
+        string result = Run(command);
+        if (Engine.SceneLoads != loads && !Engine.QuitRequested) Engine.Frame(Step);
+        return result;
+    }
+
+    static string Run(string command)
     {
         try { return Deliver(command.Trim().Split(' ')); }
         catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) { return Usage; }

@@ -162,6 +162,7 @@ public class CharPickMgt : MonoBehaviour {
 	public void TransferData()
 	{
 		string temp = PlayerPrefs.GetString("Class");
+		PlayerPrefs.SetString(temp + "Class", temp);
 		PlayerPrefs.SetInt(temp + "LifeVial", PlayerPrefs.GetInt("LifeVial"));
 		PlayerPrefs.SetInt(temp + "JadeStone", PlayerPrefs.GetInt("JadeStone"));
 		PlayerPrefs.SetInt(temp + "GlidedScope", PlayerPrefs.GetInt("GlidedScope"));

@@ -22,6 +22,8 @@ namespace UnityEngine
 
         public static string ActiveScene { get; private set; } = "";
         public static int FrameCount { get; private set; }
+        /// <summary>How many scenes have loaded, so the host can tell that a frame loaded one.</summary>
+        public static int SceneLoads { get; private set; }
         /// <summary>Exceptions thrown by messages and coroutines, as Unity's console would show them.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static readonly List<string> OpenedURLs = new List<string>();
@@ -51,6 +53,7 @@ namespace UnityEngine
         {
             string name = pendingScene;
             pendingScene = null;
+            SceneLoads++;
             foreach (var o in objects.Where(o => !o.isAsset && !RootOf(o).keep).ToList()) Kill(o);
             objects.RemoveAll(o => o.destroyed);
             ActiveScene = name;
