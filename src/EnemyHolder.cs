@@ -175,6 +175,7 @@ public class EnemyHolder : MonoBehaviour
 		Entity.transform.localScale = Vector3.one;
 		// A newly loaded enemy starts with a full action timer.
 		EnemyEntity.CurrentAction_Time = EnemyEntity.Action_Time;
+		ShowKanjiBall();
 	}
 
 	/// <summary>
