@@ -455,10 +455,10 @@ public class EnemyHolder : MonoBehaviour
 
 	public void TriggerPlayerAttackJade() 
 	{		
-		// Shows the correct answer before the choices are cleared, and ResetChoices then wipes it
-		// again.
-		ResetExceptCorrect();
+		// The correct answer is read before ResetExceptCorrect empties the choices, and
+		// ResetChoices then wipes the shown answer again.
 		string DisplayVal = CorrectLabel.text;
+		ResetExceptCorrect();
 		FXHandler_Ref.Trigger_FX("-" + DisplayVal);
 		ResetChoices(true);
 

@@ -8,21 +8,21 @@ using Xunit;
 public class BattleTests
 {
     /// <summary>A new Ronin saved by the class screen, with sound on.</summary>
-    static void Hero()
+    internal static void Hero()
     {
         Game.Start("Boot");
         PlayerPrefs.SetString("SoundState", "true");
         new GameObject("CharPickMgt").AddComponent<CharPickMgt>().SelectCharacter("Ronin");
     }
 
-    static void Load(string scene)
+    internal static void Load(string scene)
     {
         Engine.LoadSceneNow(scene);
         Engine.Frame(Host.Step);
     }
 
     /// <summary>The saved hero on stage n in kanji mode (simple meanings unless the caller sets otherwise), running.</summary>
-    static BattleScreenMgt Stage(int n = 1, Action config = null)
+    internal static BattleScreenMgt Stage(int n = 1, Action config = null)
     {
         Hero();
         StageConfig.KanjiMode = true;
@@ -32,16 +32,16 @@ public class BattleTests
         return BattleScreenMgt.instance;
     }
 
-    static void StageSelect()
+    internal static void StageSelect()
     {
         Hero();
         Load("StageSelectScreen");
     }
 
-    static EnemyHolder Holder(int n) { return Game.Find<EnemyHolder>("EnemyHolder" + n); }
+    internal static EnemyHolder Holder(int n) { return Game.Find<EnemyHolder>("EnemyHolder" + n); }
 
     /// <summary>Puts a fresh monster with that much HP into the holder with a kanji of the batch.</summary>
-    static EnemyEntity Spawn(EnemyHolder holder, float hp, string kanji = null)
+    internal static EnemyEntity Spawn(EnemyHolder holder, float hp, string kanji = null)
     {
         var enemy = UnityEngine.Object.Instantiate(BattleScreenMgt.instance.StageData.EnemyToSpawn[0]);
         holder.LoadEnemyEntity(enemy);
@@ -50,7 +50,7 @@ public class BattleTests
         return enemy;
     }
 
-    static string Wrong(EnemyHolder holder) { return holder.MeaningLabels.First(l => l != holder.CorrectLabel).name; }
+    internal static string Wrong(EnemyHolder holder) { return holder.MeaningLabels.First(l => l != holder.CorrectLabel).name; }
 
     // Jobs, through the example's scenes.
 
