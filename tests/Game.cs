@@ -10,6 +10,7 @@ public static class Game
     public static void Start(string scene = "Boot")
     {
         Engine.Reset();
+        File.Delete(PlayerPrefs.Path);
         PlayerPrefs.Path = Path.GetTempFileName();
         GlobalData.ResetAll();
         GlobalData.KanjiScores.Clear();

@@ -66,4 +66,20 @@ public class KanjiLibraryTests
         Assert.Contains(word.Kanjis, k => k.Kanji == "山");
         Assert.Null(lib.GetWordWithKanji("龍"));
     }
+
+    [Fact]
+    public void AddKanjiStartsANewKanjiInTheReadingModesOwnScoreAsSaved()
+    {
+        Game.Start("Boot");
+        StageConfig.KanjiMode = true;
+        Wake();
+        StageConfig.KanjiReading = true;
+        StageConfig.ReadingOpt = 1;
+        KanjiLibrary.AddKanji("日");
+        var score = GlobalData.KanjiScores.Single(k => k.Kanji == "日");
+        Assert.Equal((1, 0), (score.ROScore, score.RScore));
+        KanjiLibrary.LoadUpScores();
+        Assert.Equal(1, GlobalData.KanjiScores.Single(k => k.Kanji == "日").ROScore);
+        Assert.Equal(1, GlobalData.KanjiExpRO);
+    }
 }
