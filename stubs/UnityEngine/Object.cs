@@ -138,7 +138,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles;
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-        public int childCount { get { return children.Count; } }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {

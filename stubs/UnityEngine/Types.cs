@@ -68,7 +68,6 @@ namespace UnityEngine
     {
         internal static double now;
         public static float deltaTime { get; internal set; }
-        public static float time { get { return (float)now; } }
     }
 
     public static class Screen
@@ -77,7 +76,7 @@ namespace UnityEngine
         public static int height = 720;
     }
 
-    public enum KeyCode { None, Escape, Return, Space, A, X }
+    public enum KeyCode { None, Escape, A, X }
 
     public static class Input
     {
@@ -149,7 +148,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
@@ -166,9 +164,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { Object o; return registry.TryGetValue(path, out o) ? o as T : null; }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
