@@ -27,14 +27,12 @@ public static class Host
         }
     }
 
-    /// <summary>Registers every scene and loads the boot scene, then runs its first frame.</summary>
+    /// <summary>Registers every scene and loads the boot scene, then runs its first frame (and the title's, which it loads).</summary>
     public static void Boot()
     {
         Scenes.RegisterAll();
         Engine.LoadSceneNow("Boot");
-        int loads = Engine.SceneLoads;
-        Engine.Frame(Step);
-        if (Engine.SceneLoads != loads) Engine.Frame(Step);
+        Execute("wait 0");
     }
 
     /// <summary>Runs one command; returns an error text when it cannot be run, else null. When the

@@ -21,7 +21,7 @@ namespace UnityEngine
         static bool building;
 
         public static string ActiveScene { get; private set; } = "";
-        public static int FrameCount { get; private set; }
+        static int frameCount;
         /// <summary>How many scenes have loaded, so the host can tell that a frame loaded one.</summary>
         public static int SceneLoads { get; private set; }
         /// <summary>Exceptions thrown by messages and coroutines, as Unity's console would show them.</summary>
@@ -39,7 +39,7 @@ namespace UnityEngine
             foreach (var o in objects) Kill(o);
             objects.Clear(); coroutines.Clear(); toDestroy.Clear(); builders.Clear();
             Exceptions.Clear(); OpenedURLs.Clear();
-            pendingScene = null; ActiveScene = ""; QuitRequested = false; FrameCount = 0;
+            pendingScene = null; ActiveScene = ""; QuitRequested = false; frameCount = 0;
             Time.now = 0; Time.deltaTime = 0;
             Input.Clear(); Resources.registry.Clear(); PlayerPrefs.Reload();
         }
@@ -68,7 +68,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of the given step: Start, Update, due coroutines, LateUpdate, then destroys and loads.</summary>
         public static void Frame(float deltaTime)
         {
-            FrameCount++;
+            frameCount++;
             Time.deltaTime = deltaTime;
             Time.now += deltaTime;
             foreach (var b in Behaviours())
@@ -77,7 +77,7 @@ namespace UnityEngine
             foreach (var c in coroutines.ToList())
             {
                 if (c.stopped || !c.owner.Alive || !c.owner.go.activeInHierarchy) { c.stopped = true; continue; }
-                if (FrameCount >= c.resumeFrame && Time.now + 1e-4 >= c.resumeTime) Step(c);
+                if (frameCount >= c.resumeFrame && Time.now + 1e-4 >= c.resumeTime) Step(c);
             }
             coroutines.RemoveAll(c => c.stopped);
             foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Send(b, "LateUpdate");
@@ -154,7 +154,7 @@ namespace UnityEngine
             }
             catch (Exception e) { c.stopped = true; Log(e); return; }
             var wait = c.routine.Current as WaitForSeconds;
-            c.resumeFrame = FrameCount + 1;
+            c.resumeFrame = frameCount + 1;
             c.resumeTime = wait == null ? 0 : Time.now + wait.seconds;
         }
 
