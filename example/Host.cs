@@ -25,6 +25,8 @@ public static class Host
             Console.WriteLine("> " + line.Trim());
             Console.WriteLine(Execute(line) ?? Screen());
         }
+        // As Unity does when the application ends, the preferences are written.
+        PlayerPrefs.Save();
     }
 
     /// <summary>Registers every scene and loads the boot scene, then runs its first frame (and the title's, which it loads).</summary>
