@@ -280,7 +280,7 @@ public class EnemyHolder : MonoBehaviour
 			//That includes checking that the current Meaning doesnt also match the correct kanji
 			if (!ChosenKanji.Exists(u => u.Kanji == RandomKanji.Kanji) && ThisKanji.Kanji != RandomKanji.Kanji)
 			{
-				List<string> TempList = new List<string>();
+				List<string> TempList = new List<string>(AccumulatedAnswers);
 
 				if (StageConfig.KanjiMode)
 				{
@@ -331,8 +331,8 @@ public class EnemyHolder : MonoBehaviour
 					}
 				}
 
-				// Rebuilt through TempList so a rejected candidate leaves the collected answers
-				// unchanged. Distinct keeps the list free of repeats.
+				// Rebuilt through TempList, which starts from the collected answers, so a rejected
+				// candidate leaves them unchanged. Distinct keeps the list free of repeats.
 				AccumulatedAnswers.Clear();
 				AccumulatedAnswers.AddRange(TempList.Distinct().ToList());
 			}
@@ -616,6 +616,8 @@ public class EnemyHolder : MonoBehaviour
 
 		ResetChoices(true);
 
+		// Any right answer, killing or not, counts the encounter toward the guardian.
+		BattleScreenMgt.instance.beatEnemy = true;
 		if (EnemyEntity.ComputedHitpoints > 0)
 		{
 			string KanjiSel = string.Empty;
@@ -656,8 +658,6 @@ public class EnemyHolder : MonoBehaviour
 				KanjiSel  = KanjiLibrary.instance.GetKanji(string.Empty).Kanji;
 			}
 
-			// Set only when the enemy survives and receives a new kanji.
-			BattleScreenMgt.instance.beatEnemy = true;
 			AssignKanji(KanjiSel);
 		}
 

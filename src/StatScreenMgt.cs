@@ -131,7 +131,7 @@ public class StatScreenMgt : MonoBehaviour
         UI_Stats.Sel.PlayerCharacter = PlayerCharacter;
         // An isBlind value of 1 or more hides romaji. A missing key reads as 0, so romaji is on by
         // default.
-        GlobalData.isBlind = PlayerPrefs.GetInt("isBlind");
+        GlobalData.isBlind = PlayerPrefs.GetInt(PlayerCharacter.name + "isBlind");
         lbox.DisplayKanji();
 
         if (GlobalData.isBlind >= 1)
@@ -199,15 +199,15 @@ public class StatScreenMgt : MonoBehaviour
     /// </summary>
     public void ToggleRomaji()
     {
-        if (PlayerPrefs.GetInt("isBlind") <= 0)
+        if (PlayerPrefs.GetInt(PlayerCharacter.name + "isBlind") <= 0)
         {
-            PlayerPrefs.SetInt("isBlind", 1);
+            PlayerPrefs.SetInt(PlayerCharacter.name + "isBlind", 1);
             GlobalData.isBlind = 1;
             RomajiToggle.text = "Romaji:Off";
         }
         else
         {
-            PlayerPrefs.SetInt("isBlind", 0);
+            PlayerPrefs.SetInt(PlayerCharacter.name + "isBlind", 0);
             GlobalData.isBlind = 0;
             RomajiToggle.text = "Romaji:On";
         }

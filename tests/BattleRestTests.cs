@@ -257,6 +257,16 @@ public class BattleRestTests
     }
 
     [Fact]
+    public void AnEncounterWonWithOneHitKillsCountsTowardTheGuardian()
+    {
+        var battle = Fight();
+        foreach (var enemy in battle.EnemyCharacters) (enemy.ComputedHitpoints, enemy.ComputedBlock, enemy.ComputedEvasion) = (1, 0, 0);
+        Win(battle);
+        Assert.Equal(1, battle.Tenacity);
+        Game.NoExceptions();
+    }
+
+    [Fact]
     public void KanaStageOnLevelsOneToThreeEndsWithStrongerRunes()
     {
         var battle = BattleTests.Stage(3, () => { GlobalData.isPro = true; StageConfig.KanjiMode = false; });

@@ -280,7 +280,7 @@ public class BattleTests
                 if (mode.kanji) lib.InitKanjiGroup(); else lib.InitKanaGroup();
                 lib.CurrentJLPT = level;
                 lib.CurrentKanjiGroup = lib.ActiveJLPT.ToList();
-                foreach (var k in lib.ActiveJLPT)
+                foreach (var k in Enumerable.Repeat(lib.ActiveJLPT, 10).SelectMany(l => l))
                 {
                     Func<string, bool> right = !mode.kanji ? t => t == k.Reading
                         : mode.reading ? t => k.ConvertedReadingForComparison.Contains(t.Replace("-", "").Replace(".", ""))
@@ -290,6 +290,7 @@ public class BattleTests
                     Assert.Same(assign, await Task.WhenAny(assign, Task.Delay(5000)));
                     await assign;
                     Assert.Single(holder.MeaningLabels, l => right(l.text));
+                    Assert.Equal(4, holder.MeaningLabels.Select(l => l.text).Distinct().Count());
                     Assert.True(right(holder.CorrectLabel.text), mode + " " + k.Kanji + ": " + holder.CorrectLabel.text);
                 }
             }

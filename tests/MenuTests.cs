@@ -225,7 +225,7 @@ public class MenuTests
         OpenStatScreen("Samurai", pro: true);
         Game.Do("click ToggleRomaji");
         Assert.Equal("Romaji:Off", Game.Text("RomajiToggle"));
-        Assert.Equal(1, PlayerPrefs.GetInt("isBlind"));
+        Assert.Equal(1, PlayerPrefs.GetInt("SamuraiisBlind"));
         Assert.Equal(1, GlobalData.isBlind);
         Game.Do("click ToggleRomaji");
         Assert.Equal("Romaji:On", Game.Text("RomajiToggle"));
@@ -248,6 +248,18 @@ public class MenuTests
         Assert.Equal("Characters", Engine.ActiveScene);
         Assert.Equal(2, PlayerPrefs.GetInt("SamuraiLifeVial"));
         Assert.Equal(900, PlayerPrefs.GetInt("SamuraiGold"));
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void RomajiOffOnANewClassHoldsInItsFirstBattle()
+    {
+        OpenStatScreen("Shinobi");
+        Game.Do("click ToggleRomaji", "click ToStageSelect", "wait 0.1", "click stage1", "click LearnKanji", "click KanjiUseOnyomi");
+        Game.Do("click StartGame", "wait 1.1", "click hideThis", "click EnemyHolder1");
+        var holder = BattleTests.Holder(1);
+        Assert.Contains(holder.CorrectLabel.text, holder.ThisEnemyKanji.OnyomiReading.Split('・'));
+        Assert.Equal(1, PlayerPrefs.GetInt("ShinobiisBlind"));
         Game.NoExceptions();
     }
 
