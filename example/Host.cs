@@ -131,7 +131,7 @@ public static class Host
         var objects = Engine.SceneObjects.Where(o => o.activeInHierarchy).ToList();
         foreach (var label in objects.Select(o => o.GetComponent<UILabel>()).Where(l => l != null))
             if (!string.IsNullOrEmpty(label.text)) lines.Add(label.name + ": " + label.text.Replace("\r", "").Replace("\n", " / "));
-        var buttons = objects.Where(o => o.GetComponent<UIButton>() != null).Select(o => o.name + (Clickable(o) ? "" : " (disabled)"));
+        var buttons = objects.Where(o => o.GetComponent<UIButton>() != null).Select(o => o.name + (UIButton.Clickable(o) ? "" : " (disabled)"));
         lines.Add("buttons: " + string.Join(", ", buttons));
         var audio = Audio_Mgt.instance;
         if (audio != null)
@@ -145,11 +145,5 @@ public static class Host
         foreach (var e in Engine.Exceptions.Skip(exceptionsShown)) lines.Add("exception: " + e.GetType().Name + ": " + e.Message);
         exceptionsShown = Engine.Exceptions.Count;
         return string.Join(Environment.NewLine, lines);
-    }
-
-    static bool Clickable(GameObject o)
-    {
-        var collider = o.GetComponent<BoxCollider>();
-        return o.GetComponent<UIButton>().isEnabled && (collider == null || collider.enabled);
     }
 }

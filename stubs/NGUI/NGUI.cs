@@ -47,14 +47,18 @@ public class UIButton : MonoBehaviour
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     /// <summary>Host: a click reaches the object only while it is active, its collider (if any) is on and its button (if any) is enabled.</summary>
-    public static bool Click(GameObject target)
+    public static bool Clickable(GameObject target)
     {
-        if (!target.activeInHierarchy) return false;
         var collider = target.GetComponent<BoxCollider>();
         var button = target.GetComponent<UIButton>();
-        if ((collider != null && !collider.enabled) || (button != null && !button.isEnabled)) return false;
-        if (button != null) EventDelegate.Execute(button.onClick);
-        return true;
+        return target.activeInHierarchy && (collider == null || collider.enabled) && (button == null || button.isEnabled);
+    }
+
+    /// <summary>Host: runs the button's onClick when a click reaches the object.</summary>
+    public static void Click(GameObject target)
+    {
+        var button = target.GetComponent<UIButton>();
+        if (button != null && Clickable(target)) EventDelegate.Execute(button.onClick);
     }
 }
 

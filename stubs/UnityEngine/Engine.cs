@@ -180,14 +180,9 @@ namespace UnityEngine
         static void Kill(Object o)
         {
             var go = o as GameObject;
-            if (go == null)
-            {
-                o.destroyed = true;
-                foreach (var c in coroutines) if (c.owner == o) c.stopped = true;
-                return;
-            }
+            // A destroyed owner's coroutines end at the next frame, which steps only live owners'.
+            if (go == null) { o.destroyed = true; return; }
             foreach (var child in go.transform.children.ToList()) Kill(child.gameObject);
-            StopCoroutinesIn(go);
             go.destroyed = true;
             foreach (var c in go.components) c.destroyed = true;
         }
