@@ -37,12 +37,16 @@ public class Audio_Mgt : MonoBehaviour {
         // stays silent.
         if(PlayerPrefs.GetString("SoundState") == "true")
         {
-            // A running fade is stopped so it cannot stop the track started next.
+            // A running fade is stopped so it cannot stop the track started next, and the volume
+            // it lowered comes back.
             if (Fader != null)
+            {
                 StopCoroutine(Fader);
+                BGM_Source.volume = 0.7f;
+            }
 
-            // Asking for the track already loaded does not restart it.
-            if (BGM_Source.clip == null || BGM_Source.clip.name != BGM_Name)
+            // Asking for the track already playing does not restart it.
+            if (BGM_Source.clip == null || BGM_Source.clip.name != BGM_Name || !BGM_Source.isPlaying)
             {
                 BGM_Source.clip = Clip_Database.Find((C) => C.name == BGM_Name);
                 BGM_Source.volume = 0.7f;
@@ -54,6 +58,8 @@ public class Audio_Mgt : MonoBehaviour {
     public void ForcePlayBgm(string BGM_Name) {
         if (PlayerPrefs.GetString("SoundState") == "true")
         {
+            if (Fader != null)
+                StopCoroutine(Fader);
             BGM_Source.clip = Clip_Database.Find((C) => C.name == BGM_Name);
             BGM_Source.volume = 0.7f;
             BGM_Source.Play();

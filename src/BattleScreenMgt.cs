@@ -584,10 +584,7 @@ public class BattleScreenMgt : MonoBehaviour
                 }
                 else
                 {
-                    // In this branch the Mirai exchange continues after the if/else. Every branch,
-                    // not only Mirai's, runs the lines from here to the break.
                     RetryLabel.text = "Mirai\nThe demon's restored itself but...\nA powerful spirit's restraining it?";
-                }
                 yield return new WaitForSeconds(5.0f);
                 RetryLabel.text = "Spirit\nExorcist... Please, seal me...\nwith the demon together!!";
                 yield return new WaitForSeconds(5.0f);
@@ -612,6 +609,7 @@ public class BattleScreenMgt : MonoBehaviour
                 RetryLabel.text = "Spirit\n...";
                 yield return new WaitForSeconds(5.0f);
                 RetryLabel.text = "Mirai\nHere goes nothing...!!";
+                }
                 break;
         }
         yield return new WaitForSeconds(5.0f);

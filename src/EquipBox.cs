@@ -114,6 +114,13 @@ public class EquipBox : MonoBehaviour {
 			break;
 		}
 
+		// A level past the limit is taken back before it is charged, as the box was already full.
+		if (CombinedLevel > GlobalData.limitx) {
+			TempLvl--;
+			BuyBtn.isEnabled = false;
+			return;
+		}
+
 		// We add to the temporary gold variable the cost of the level upgrade.
 		TempGold = TempGold + (CombinedLevel) * 50;
 

@@ -177,7 +177,7 @@ public class FX_Handler : MonoBehaviour {
             positioner.PlayForward();
         if (alpaca != null)
             alpaca.PlayForward();
-        yield return new WaitForSeconds(alpaca.duration);
+        yield return new WaitForSeconds(alpaca != null ? alpaca.duration : 0f);
         Reading_Text.text = String.Empty;
         ResetTweens();
         isPlaying = false;

@@ -257,6 +257,23 @@ public class BattleRestTests
     }
 
     [Fact]
+    public void TheLastGuardiansStoryEndsWithTheHerosOwnLines()
+    {
+        var battle = Fight(n: 5, config: () => GlobalData.isPro = true);
+        battle.PlayerCharacter.Hitpoints = battle.PlayerCharacter.ComputedHitpoints = 100000;
+        battle.Tenacity = 24;
+        Win(battle);
+        Game.Do("click hideThis");
+        var holder = battle.EnemyHolders[0];
+        holder.EnemyEntity.ComputedHitpoints = 1;
+        Game.Do("click EnemyHolder1", "click " + holder.CorrectLabel.name, "wait 62.1");
+        Assert.StartsWith("Tsunade\nIt won't hurt", Game.Text("RetryLabel"));
+        Game.Do("wait 5");
+        Assert.Equal("StageSelectScreen", Engine.ActiveScene);
+        Game.NoExceptions();
+    }
+
+    [Fact]
     public void AnEncounterWonWithOneHitKillsCountsTowardTheGuardian()
     {
         var battle = Fight();

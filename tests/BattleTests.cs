@@ -201,9 +201,13 @@ public class BattleTests
         first.EnemyEntity.ComputedBlock = 0;
 
         hp = player.ComputedHitpoints;
+        Game.Find<FX_Handler>("PEntity_Handler").alpaca = null; // as Start leaves it on a label with no fade
+        foreach (var holder in holders) holder.EnemyEntity.CurrentAction_Time = 5;
         first.EnemyEntity.CurrentAction_Time = 0;
         Game.Do("wait 0.1");
         Assert.True(player.ComputedHitpoints < hp);
+        Game.Do("wait 1");
+        Assert.Empty(Game.Text("PEntity_Handler/Reading_Text"));
 
         int gold = player.Gold, combo = battle.Combo, kills = 0;
         foreach (var holder in holders)

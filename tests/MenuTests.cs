@@ -61,6 +61,19 @@ public class MenuTests
         Assert.Equal("Characters", Engine.ActiveScene);
         Assert.Same(audio, Audio_Mgt.instance);
         Assert.True(audio != null);
+        // A track forced during a fade-out, or asked for again after one, plays at full volume.
+        audio.StopBGM();
+        audio.ForcePlayBgm("Main Menu");
+        Game.Do("wait 1");
+        Assert.True(audio.BGM_Source.isPlaying);
+        audio.StopBGM();
+        Game.Do("wait 1");
+        audio.PlayBGM("Main Menu");
+        Assert.True(audio.BGM_Source.isPlaying);
+        audio.StopBGM();
+        Game.Do("wait 0.2");
+        audio.PlayBGM("Main Menu");
+        Assert.Equal(0.7f, audio.BGM_Source.volume);
         Game.Do("key Escape");
         Assert.Equal("TitleScreen", Engine.ActiveScene);
         Assert.Same(audio, Audio_Mgt.instance);
@@ -424,5 +437,10 @@ public class MenuTests
             Assert.False(Enabled("Weapon/BuyBtn"));
             Game.NoExceptions();
         }
+        // A box saved at the limit queues and charges nothing.
+        OpenStatScreen("Ronin", setup: () => Saved("Ronin", 100000, 50));
+        Game.Do("click Weapon/BuyBtn");
+        Assert.Null(Game.Find("Weapon/RecieptLabel"));
+        Assert.False(Enabled("Weapon/BuyBtn"));
     }
 }
