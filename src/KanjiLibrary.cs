@@ -659,8 +659,8 @@ public class KanjiLibrary : MonoBehaviour
 						tmp.Score = int.Parse (k.Substring (1));
 					else
 						tmp.Score = 0;
-					// Main and S lists always append, so a kanji in both gets two entries; the R
-					// lists merge into the first entry found.
+					// The main list appends; the S and R lists merge into the entry found, so a
+					// kanji in several lists keeps one entry.
 					GlobalData.KanjiScores.Add (tmp);
 				}
 			}
@@ -674,7 +674,10 @@ public class KanjiLibrary : MonoBehaviour
 						tmp.SScore = int.Parse (k.Substring (1));
 					else
 						tmp.SScore = 0;
-					GlobalData.KanjiScores.Add (tmp);
+					if(GlobalData.KanjiScores.Exists(u=>u.Kanji == tmp.Kanji))
+						GlobalData.KanjiScores.Find(u=>u.Kanji == tmp.Kanji).SScore = tmp.SScore;
+					else
+						GlobalData.KanjiScores.Add (tmp);
 				}
 			}
 			if (PlayerPrefs.HasKey ("PlayerKanjisR" + i)) {

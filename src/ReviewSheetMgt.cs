@@ -223,6 +223,7 @@ public class ReviewSheetMgt : MonoBehaviour {
                                 // in act, loop through the meaning and search existense on the csv of every
                                 // kanji word type
                                 //
+                                int WordsStart = ArrangedData.Length;
                                 foreach (string word in knj.Meaning.Split(';'))
                                 {
                                     string inject_data = word.Trim();
@@ -290,9 +291,10 @@ public class ReviewSheetMgt : MonoBehaviour {
                                     }
                                 }
 
-                                // Drops the last ';' in the whole text so far, normally the
-                                // separator after the final word written.
-                                ArrangedData = ArrangedData.Remove(ArrangedData.LastIndexOf(';'), 1);
+                                // Drops the separator after the final word written for this
+                                // kanji, if any word was written.
+                                if (ArrangedData.LastIndexOf(';') >= WordsStart)
+                                    ArrangedData = ArrangedData.Remove(ArrangedData.LastIndexOf(';'), 1);
                                 
                             }else
                                 ArrangedData += knj.Concise;

@@ -25,9 +25,9 @@ public class WordData
             if (k != null && k.Kanji != string.Empty)
             {
                 bool addKanji = false;
-                if (Kanjis != null && Kanjis.Length > 0)
+                if (kanjisInWord.Count > 0)
                 {
-                    foreach (KanjiData existingKanji in Kanjis)
+                    foreach (KanjiData existingKanji in kanjisInWord)
                     {
                         if (existingKanji.Kanji == k.Kanji)
                         {
@@ -37,7 +37,7 @@ public class WordData
                     }
                 }
 
-                // A kanji is added only if it is not already listed in Kanjis.
+                // A kanji is added only the first time the word shows it.
                 if (!addKanji)
                 {
                     kanjisInWord.Add(k);

@@ -147,6 +147,12 @@ public class BattleTests
             Assert.StartsWith(batch[i].Kanji + " : [sub]" + batch[i].Concise + "[-]\n", entries[i]);
             Assert.Contains(batch[i].OnyomiReading.Split('・')[0], entries[i]);
         }
+        // In multi mode a kanji none of whose meanings is in a word list still gets its entry.
+        StageConfig.multi = true;
+        foreach (var k in KanjiLibrary.instance.ActiveJLPT) k.Nouns = k.Verbs = k.Adjectives = k.Extras = "";
+        battle.ReviewSheetMgt.PopulateNewBatch();
+        Assert.Equal(5, Game.Text("ReviewLabel").Split("\r\n\r\n").Length);
+        StageConfig.multi = false;
 
         var camera = Game.Find("Main Camera").transform;
         Game.Do("wait 2");

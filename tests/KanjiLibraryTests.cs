@@ -65,6 +65,11 @@ public class KanjiLibraryTests
         Assert.Contains("山", word.TheWord);
         Assert.Contains(word.Kanjis, k => k.Kanji == "山");
         Assert.Null(lib.GetWordWithKanji("龍"));
+        // A kanji is listed once however often the word shows it, and stays when the list is rebuilt.
+        var twice = new WordData { TheWord = "日日" };
+        twice.FilterKanjis();
+        twice.FilterKanjis();
+        Assert.Equal(new[] { "日" }, twice.Kanjis.Select(k => k.Kanji));
     }
 
     [Fact]

@@ -389,10 +389,11 @@ public class MenuTests
         }
 
         KanjiLibrary.LoadUpScores();
-        var day = GlobalData.KanjiScores.Where(k => k.Kanji == "日").ToList();
-        Assert.All(day, k => Assert.Equal(4, k.KLevel));
-        Assert.Equal(new[] { 10, 11, 12, 13, 14 }, new[] { day.Sum(k => k.Score), day.Sum(k => k.SScore), day.Sum(k => k.RScore), day.Sum(k => k.ROScore), day.Sum(k => k.RKScore) });
-        Assert.Equal(2, GlobalData.KanjiScores.Where(k => k.Kanji == "月").Sum(k => k.Score + k.SScore));
+        var day = GlobalData.KanjiScores.Single(k => k.Kanji == "日");
+        Assert.Equal(4, day.KLevel);
+        Assert.Equal(new[] { 10, 11, 12, 13, 14 }, new[] { day.Score, day.SScore, day.RScore, day.ROScore, day.RKScore });
+        var month = GlobalData.KanjiScores.Single(k => k.Kanji == "月");
+        Assert.Equal((1, 1), (month.Score, month.SScore));
     }
 
     [Fact]
