@@ -178,11 +178,11 @@ public class CharPickMgt : MonoBehaviour {
 		PlayerPrefs.SetInt(temp + "WeaponLvl", PlayerPrefs.GetInt("WeaponLvl"));
 		PlayerPrefs.SetInt(temp + "ArmorLvl", PlayerPrefs.GetInt("ArmorLvl"));
 		PlayerPrefs.SetInt(temp + "AccessoryLvl", PlayerPrefs.GetInt("AccessoryLvl"));
-		// Sets isBlind to 0 only when the class has no value yet, so an existing setting is kept.
+		// Copies the old isBlind only when the class has no value yet, so an existing setting is kept.
 		if (!PlayerPrefs.HasKey(temp + "isBlind"))
 		{
-			PlayerPrefs.SetInt(temp + "isBlind", 0);
-			GlobalData.isBlind = 0;
+			PlayerPrefs.SetInt(temp + "isBlind", PlayerPrefs.GetInt("isBlind"));
+			GlobalData.isBlind = PlayerPrefs.GetInt("isBlind");
 		}
 		PlayerPrefs.SetInt(temp + "Gold", PlayerPrefs.GetInt("Gold"));
 		

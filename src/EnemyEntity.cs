@@ -44,8 +44,8 @@ public class EnemyEntity : BaseEntity {
 
                     bool Crit = false;
 
-                    // Uses <=, so a chance of 0 still crits when the roll is 0, about 1 in 100.
-                    if (rand <= ComputedCritChance * 100)
+                    // A roll below the chance in percent crits, so a chance of 0 never does.
+                    if (rand < ComputedCritChance * 100)
                     {
                         // A crit multiplies by 2 plus CritDamage, so 0.5 gives 2.5 times damage.
                         Dmg *= (2 + ComputedCritDamage);

@@ -263,17 +263,17 @@ public class EnemyHolder : MonoBehaviour
 			switch (KanjiLibrary.instance.CurrentJLPT)
 			{
 				case 5 : 
-					RandomKanji = KanjiLibrary.instance.DB5[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB5.Length - 1)]; break;
+					RandomKanji = KanjiLibrary.instance.DB5[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB5.Length)]; break;
 				case 4 : 
-					RandomKanji = KanjiLibrary.instance.DB4[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB4.Length - 1)]; break;
+					RandomKanji = KanjiLibrary.instance.DB4[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB4.Length)]; break;
 				case 3 :
-					RandomKanji = KanjiLibrary.instance.DB3[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB3.Length - 1)]; break;
+					RandomKanji = KanjiLibrary.instance.DB3[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB3.Length)]; break;
 				case 2 :
-					RandomKanji = KanjiLibrary.instance.DB2[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB2.Length - 1)]; break;
+					RandomKanji = KanjiLibrary.instance.DB2[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB2.Length)]; break;
 				case 1 :
-					RandomKanji = KanjiLibrary.instance.DB1[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB1.Length - 1)]; break;
+					RandomKanji = KanjiLibrary.instance.DB1[UnityEngine.Random.Range(0, KanjiLibrary.instance.DB1.Length)]; break;
 				case 0 :
-					RandomKanji = KanjiLibrary.instance.KDB[UnityEngine.Random.Range(0, KanjiLibrary.instance.KDB.Length - 1)]; break;
+					RandomKanji = KanjiLibrary.instance.KDB[UnityEngine.Random.Range(0, KanjiLibrary.instance.KDB.Length)]; break;
 			}
 
 			//Checks that the current Kanji doesnt share the same Meaning as the other kanji
@@ -362,7 +362,7 @@ public class EnemyHolder : MonoBehaviour
 				{
 					if (StageConfig.multi)
 					{
-						string ChosenData = ChoiceData.ConvertedMeaning[UnityEngine.Random.Range(0, ChoiceData.ConvertedMeaning.Count - 1)];
+						string ChosenData = ChoiceData.ConvertedMeaning[UnityEngine.Random.Range(0, ChoiceData.ConvertedMeaning.Count)];
 						x.text = KanjiLibrary.EncolorBB(ChoiceData, ChosenData, false);
 					}
 
@@ -376,12 +376,12 @@ public class EnemyHolder : MonoBehaviour
 				{
 					if (BattleScreenMgt.instance.isBlind)
 					{
-						x.text = ChoiceData.ConvertedReading[UnityEngine.Random.Range(0, ChoiceData.ConvertedReading.Count - 1)];
+						x.text = ChoiceData.ConvertedReading[UnityEngine.Random.Range(0, ChoiceData.ConvertedReading.Count)];
 					}
 
 					else 
 					{
-						x.text = KanjiLibrary.instance.ConvertToRomaji(ChoiceData.ConvertedReading[UnityEngine.Random.Range(0, ChoiceData.ConvertedReading.Count - 1)]);
+						x.text = KanjiLibrary.instance.ConvertToRomaji(ChoiceData.ConvertedReading[UnityEngine.Random.Range(0, ChoiceData.ConvertedReading.Count)]);
 					}
 				}
 			}

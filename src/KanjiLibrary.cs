@@ -293,11 +293,10 @@ public class KanjiLibrary : MonoBehaviour
 					tmpMeanings.AddRange (k.Extras.Split (';'));
 
 				string[] meaningArray = (string[]) tmpMeanings.ToArray(typeof(string));
-				foreach (string j in meaningArray) {
-					
-					// Compares by value against the last entry, so a meaning equal to the last one
-					// also gets no ";", e.g. "a;b;a" becomes "a;ba".
-					if (meaningArray.Last () != j)
+				for (int m = 0; m < meaningArray.Length; m++) {
+					string j = meaningArray [m];
+					// Every meaning but the one in the last place gets a ";" after it.
+					if (m != meaningArray.Length - 1)
 						k.Meaning += j + ";";
 					else
 						k.Meaning += j;

@@ -184,8 +184,9 @@ public class LearnedBox : MonoBehaviour {
 				MainStr += "[sub]Kanji Definition(s): ";
 
 				// Without matching data, no definition or reading is appended and count is not
-				// advanced. The score text built so far stays in MainStr.
+				// advanced. The score text built so far stays in MainStr, closed and ended.
 				if ( KData == null ){
+					MainStr += "[/sub]\n\r";
 					continue;
 				} else {
 					// Meanings are split on ';' and trimmed. An empty Meaning yields one empty
@@ -200,10 +201,10 @@ public class LearnedBox : MonoBehaviour {
 					// Meanings are colored one by one only when Concise is set. Otherwise the raw
 					// Meaning string is shown.
 					if (!string.IsNullOrEmpty(KData.Concise)){
-						foreach(string SingleMeaning in MeaningList){
-							// The separator is chosen by comparing each meaning with the last one.
-							// A meaning that equals the last one gets no "; " after it.
-							if (SingleMeaning != MeaningList.Last())
+						for(int m=0; m<MeaningList.Count; m++){
+							string SingleMeaning = MeaningList[m];
+							// Every meaning but the one in the last place gets "; " after it.
+							if (m != MeaningList.Count - 1)
 							{
 								MainStr += KanjiLibrary.EncolorBB(KData,SingleMeaning,true) +"; ";
 							} else {

@@ -335,18 +335,17 @@ public class PlayerEntity : BaseEntity {
 
                     bool Crit = false;
 
-                    if (rand <= ComputedCritChance * 100)
+                    if (rand < ComputedCritChance * 100)
                     {
                         Dmg *= (2 + ComputedCritDamage);
                         Crit = true;
                     }
                     Dmg -= enemy.ComputedDefense;
                     
-                    // Weak hits are floored by weapon level. With WeaponLvl 1 the int range 1 to 1
-                    // returns 1; with WeaponLvl 0 it returns 0.
+                    // Weak hits are floored by a random whole number from 1 to the weapon level.
                     if(Dmg <= WeaponLvl)
                     {
-                        Dmg = Mathf.Max(Dmg, Random.Range(1, WeaponLvl));
+                        Dmg = Mathf.Max(Dmg, Random.Range(1, WeaponLvl + 1));
                     }
 
                     enemy.ComputedHitpoints -= Dmg;
@@ -494,13 +493,14 @@ public class PlayerEntity : BaseEntity {
 
     IEnumerator LifeVialRegen()
     {
-        // Heals 20 HP per second for 5 seconds, about 100 HP. Nothing caps it at maximum HP; game
-        // over stops it early.
+        // Heals 20 HP per second for 5 seconds, about 100 HP, capped at maximum HP; game over
+        // stops it early.
         float Duration = 5;
 
         while (Duration > 0)
         {
             ComputedHitpoints += (20* Time.deltaTime);
+            ComputedHitpoints = Mathf.Min(ComputedHitpoints, Hitpoints);
             Duration -= Time.deltaTime;
             yield return new WaitForSeconds(Time.deltaTime);
 

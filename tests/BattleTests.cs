@@ -312,7 +312,7 @@ public class BattleTests
     {
         var player = Stage().PlayerCharacter;
         var enemy = new GameObject("Target").AddComponent<EnemyEntity>();
-        player.WeaponLvl = 2;
+        player.WeaponLvl = 1;
         player.Hitpoints = 100;
         player.ComputedHitpoints = 50;
         player.ComputedDamage = 20;

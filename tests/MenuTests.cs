@@ -360,7 +360,7 @@ public class MenuTests
 
         for (int i = 0; i < ints.Length; i++) Assert.Equal(i + 2, PlayerPrefs.GetInt("Shinobi" + ints[i]));
         for (int i = 0; i < floats.Length; i++) Assert.Equal(i + 0.5f, PlayerPrefs.GetFloat("Shinobi" + floats[i]));
-        Assert.Equal(0, PlayerPrefs.GetInt("ShinobiisBlind"));
+        Assert.Equal(1, PlayerPrefs.GetInt("ShinobiisBlind"));
         Assert.All(ints.Concat(floats).Concat(new[] { "Class", "isBlind" }), k => Assert.False(PlayerPrefs.HasKey(k)));
 
         Game.Do("click ShowButtons", "click SelectShinobi", "click ConfirmShinobi");
