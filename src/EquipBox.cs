@@ -88,6 +88,8 @@ public class EquipBox : MonoBehaviour {
 		TempGold = 0;
 
 		PlayerCharacter.SaveData ();
+		// The gold spent may leave too little for the items on the same screen.
+		PlayerCharacter.CheckItemPrices ();
 
 		UpdateEquipDescription (CombinedLevel.ToString());
 

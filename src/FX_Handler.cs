@@ -53,7 +53,7 @@ public class FX_Handler : MonoBehaviour {
     public void DisplayDamage(string v)
     {
         // This routine is not stored in RoutineRef, so later triggers never stop it. It does stop
-        // the reading routine itself.
+        // the reading routine itself, and clears the reading that routine would have cleared.
         StartCoroutine(DispDmg(v));
     }
 
@@ -61,6 +61,8 @@ public class FX_Handler : MonoBehaviour {
     {
         if (RoutineRef != null)
             StopCoroutine(RoutineRef);
+        Reading_Text.text = String.Empty;
+        ResetTweens();
         DamageLabel.GetComponent<TweenAlpha>().ResetToBeginning();
         DamageLabel.GetComponent<TweenPosition>().ResetToBeginning();
 

@@ -512,7 +512,7 @@ public class PlayerEntity : BaseEntity {
 
     }
 
-    private void CheckItemPrices()
+    public void CheckItemPrices()
     {
         // Each item costs 100 gold and is capped at 5 owned.
         if(Gold < 100 || LifeVial == 5)

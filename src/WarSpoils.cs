@@ -59,7 +59,9 @@ public class WarSpoils : MonoBehaviour
         runelist.Add("Your Japanese proficiency increased!");
         runelol = runelist.Cast<string>().ToArray();
 
-        // Everything starts hidden until StartSpoilOps.
+        // Everything starts hidden until StartSpoilOps, and no panel left open on an earlier stage
+        // holds this one's encounters.
+        spoilmode = false;
         MainSpoilText.text = string.Empty;
         Spoil1.gameObject.SetActive(false);
         Spoil2.gameObject.SetActive(false);

@@ -182,6 +182,19 @@ public class BattleRestTests
     }
 
     [Fact]
+    public void AGemPanelLeftByEscapeDoesNotHoldTheNextStage()
+    {
+        Win(Fight(config: () => StageConfig.ShowGems = true), 0.1f);
+        Game.Do("wait 2.1", "key Escape");
+        Assert.True(WarSpoils.spoilmode);
+        Game.Do("wait 1", "click stage1", "click LearnKanji", "click StartGame", "wait 1.5", "click hideThis");
+        BattleScreenMgt.instance.PlayerCharacter.ComputedHitpoints = 0;
+        Game.Do("wait 4.1", "click RetryStage", "wait 0.1");
+        Assert.NotNull(Game.Find("ReviewSheet"));
+        Game.NoExceptions();
+    }
+
+    [Fact]
     public void GameOverStopsMonstersShowsFaintLineThenRetryOrStageSelect()
     {
         var battle = Fight();

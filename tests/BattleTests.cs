@@ -203,6 +203,7 @@ public class BattleTests
         first.EnemyEntity.ComputedBlock = 1;
         Game.Do("click EnemyHolder1", "click " + first.CorrectLabel.name);
         Assert.Equal("-Blocked", Game.Text("EnemyHolder1/FXHandler_Ref/DamageLabel"));
+        Assert.Empty(Game.Text("EnemyHolder1/FXHandler_Ref/Reading_Text"));
         Assert.Equal(2, GlobalData.KanjiScores.Single(k => k.Kanji == kanji).SScore);
         first.EnemyEntity.ComputedBlock = 0;
 

@@ -417,6 +417,7 @@ public class MenuTests
         Game.Do("click Weapon/BuyBtn", "click Weapon/BuyBtn", "click Weapon/ConfirmBtn");
         Assert.Equal("0", Game.Text("Gold_Lbl"));
         Assert.Equal(3, PlayerPrefs.GetInt("RoninWeaponLvl"));
+        Assert.False(Enabled("LifeVial_Btn"));
         Game.NoExceptions();
     }
 
