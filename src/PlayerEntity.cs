@@ -493,14 +493,13 @@ public class PlayerEntity : BaseEntity {
 
     IEnumerator LifeVialRegen()
     {
-        // Heals 20 HP per second for 5 seconds, about 100 HP, capped at maximum HP; game over
-        // stops it early.
+        // Heals 20 HP per second for 5 seconds, about 100 HP. BattleScreenMgt.Update caps it at
+        // maximum HP every frame; game over stops it early.
         float Duration = 5;
 
         while (Duration > 0)
         {
             ComputedHitpoints += (20* Time.deltaTime);
-            ComputedHitpoints = Mathf.Min(ComputedHitpoints, Hitpoints);
             Duration -= Time.deltaTime;
             yield return new WaitForSeconds(Time.deltaTime);
 
