@@ -18,7 +18,6 @@ public class Ability : MonoBehaviour
 
 	private PlayerEntity PEntity;
 
-	static Dictionary<string, int> co, cp;
 	// Use this for initialization
 	void Start ()
 	{

@@ -925,5 +925,4 @@ public class BattleScreenMgt : MonoBehaviour
     {
         PlayerCharacter.ActiveAbl.ActivateAbility();
     }
-    private static Dictionary<string, int> cv;
 }

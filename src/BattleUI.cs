@@ -106,7 +106,7 @@ public class BattleUI : MonoBehaviour
             score += " | Score : ";
             // Example: 12 of 40 mastered gives 30%, shown as "30% (12/40)"; an empty ActiveJLPT
             // makes this a division by zero.
-            var percent = (float)scorer / (float)KanjiLibrary.instance.ActiveJLPT.Length * 100f;
+            var percent = scorer / (float)KanjiLibrary.instance.ActiveJLPT.Length * 100f;
             // Only a full set gets the green [00ff99] colour tag.
             if (scorer == KanjiLibrary.instance.ActiveJLPT.Length)
             {

@@ -45,9 +45,9 @@ public class Configurator : MonoBehaviour {
     /// <summary>
     /// Static, so an instance must already have woken or this throws.
     /// </summary>
-    public static void UpdateStageLabel(string foo)
+    public static void UpdateStageLabel(string stageName)
     {
-        instance.StageLabel.text = foo;
+        instance.StageLabel.text = stageName;
         instance.JLPTLabel.text = "JLPT Level " +GlobalData.SelectedLevel;
     }
 

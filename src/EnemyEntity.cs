@@ -147,7 +147,7 @@ public class EnemyEntity : BaseEntity {
             tmp = Attack(BattleScreenMgt.instance.PlayerCharacter.gameObject);
         }
 
-        GameObject.Find("PEntity_Handler").GetComponent<FX_Handler>().Trigger_FX("-"+tmp.ToString());
+        GameObject.Find("PEntity_Handler").GetComponent<FX_Handler>().Trigger_FX("-"+tmp);
         EHolder.TweenAttackAnim();
         yield return new WaitForSeconds(0.1f);
         EHolder.TweenIdleAnim();

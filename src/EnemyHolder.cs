@@ -748,8 +748,8 @@ public class EnemyHolder : MonoBehaviour
 
 				else 
 				{
-					int Nidhogg = PlayerPrefs.GetInt("N" + GlobalData.SelectedLevel + "BD");
-					PlayerPrefs.SetInt("N" + GlobalData.SelectedLevel + "BD", Nidhogg + 1);
+					int BossDefeats = PlayerPrefs.GetInt("N" + GlobalData.SelectedLevel + "BD");
+					PlayerPrefs.SetInt("N" + GlobalData.SelectedLevel + "BD", BossDefeats + 1);
                 }
 
                 BattleScreenMgt.instance.Tenacity = 0;

@@ -519,10 +519,10 @@ public class KanjiLibrary : MonoBehaviour
 		StringBuilder reading_modded = new StringBuilder();
 		string tmpString = string.Empty;
 		bool isDoubled = false;
-		string[] pizdun = (string[])tmp.ToArray(typeof(string));
+		string[] tokens = (string[])tmp.ToArray(typeof(string));
 
 		bool step = false;
-		foreach(string pass in pizdun)
+		foreach(string pass in tokens)
 		{
 			step = false;
 			tmpString = string.Empty;
@@ -531,12 +531,12 @@ public class KanjiLibrary : MonoBehaviour
 			// contains the token, so row order in the table matters.
 			if(RomajiRows.Exists(u=>u.Hiragana == pass))
 			{
-				tmpString = RomajiRows.Find(u=>u.Hiragana.Contains(pass.ToString())).Romaji;
+				tmpString = RomajiRows.Find(u=>u.Hiragana.Contains(pass)).Romaji;
 				step = true;
 			}
 			else if(RomajiRows.Exists(u=>u.Katakana == pass))
 			{
-				tmpString = RomajiRows.Find(u=>u.Katakana.Contains(pass.ToString())).Romaji;
+				tmpString = RomajiRows.Find(u=>u.Katakana.Contains(pass)).Romaji;
 				step = true;
 			}
 			else

@@ -24,21 +24,21 @@ public class WordData
             // Characters with no library entry or an empty Kanji are left out.
             if (k != null && k.Kanji != string.Empty)
             {
-                bool addKanji = false;
+                bool alreadyAdded = false;
                 if (kanjisInWord.Count > 0)
                 {
                     foreach (KanjiData existingKanji in kanjisInWord)
                     {
                         if (existingKanji.Kanji == k.Kanji)
                         {
-                            addKanji = true;
+                            alreadyAdded = true;
                             break;
                         }
                     }
                 }
 
                 // A kanji is added only the first time the word shows it.
-                if (!addKanji)
+                if (!alreadyAdded)
                 {
                     kanjisInWord.Add(k);
                 }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The boot, title, character and stat screens (issue 4's jobs and rules), driven as the example's commands do.</summary>
+/// <summary>The boot, title, character and stat screens, driven as the example's commands do.</summary>
 public class MenuTests
 {
     /// <summary>Boots, goes to Characters, then (after setup) confirms a class, as a player would.</summary>
