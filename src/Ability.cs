@@ -198,8 +198,6 @@ public class Ability : MonoBehaviour
 		PEntity.ActiveAbilityButton.isEnabled = false;
 		this.PSystem.Play (true);
 		// Child systems share the root's lifetime so the whole effect ends together.
-		this.PSystem.startLifetime = this.PSystem.startLifetime;
-
 		ParticleSystem[] PS = this.PSystem.GetComponentsInChildren<ParticleSystem>(true);
 		foreach(ParticleSystem P in PS)
 		{

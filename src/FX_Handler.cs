@@ -69,7 +69,6 @@ public class FX_Handler : MonoBehaviour {
         DamageLabel.text = v;
         isPlaying = true;
         FX_Play.Play();
-        FX_Play.startLifetime = FX_Play.startLifetime;
         // The number shows for 0.5 s, then fades and moves for 0.5 s, and is cleared after 1 s in
         // total.
         yield return new WaitForSeconds(0.5f);
@@ -98,7 +97,6 @@ public class FX_Handler : MonoBehaviour {
         ResetTweens();
         isPlaying = true;
         FX_Play.Play();
-        FX_Play.startLifetime = FX_Play.startLifetime;
         yield return new WaitForSeconds(FX_Play.duration);
         int i = 0;
         // Readings are separated by '・' and only the first four are shown, each for
@@ -173,7 +171,6 @@ public class FX_Handler : MonoBehaviour {
         ResetTweens();
         isPlaying = true;
         FX_Play.Play();
-        FX_Play.startLifetime = FX_Play.startLifetime;
         yield return new WaitForSeconds(FX_Play.duration);
         if (positioner != null)
             positioner.PlayForward();

@@ -192,9 +192,6 @@ public class ReviewSheetMgt : MonoBehaviour {
                     //
                     // Kanji Mode.
                     //
-                    int opts = knj.Reading.Split('・').Length;
-                    if (opts >= 4)
-                        opts = 4;
                     List<string> CSV_Stuff = new List<string>();
                     if (StageConfig.ReviewOpt == 3 || StageConfig.ReviewOpt == 2)
                     {
